@@ -103,10 +103,10 @@ namespace Dbasic
 				tdRunning = Thread.CurrentThread;
 				b4pdir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 				cPPC = "true";
-				// The path from CodeBase keeps a "file:\" prefix of six characters. It is stripped
-				// here so that the data paths resolve.
-				if(b4pdir.StartsWith(@"file:\")) {
-					b4pdir = b4pdir.Remove(0,6);
+				// The path from CodeBase keeps a "file:" prefix: "file:\" on Windows, and "file:" before
+				// the rooted path under Mono. It is stripped here so that the data paths resolve.
+				if(b4pdir.StartsWith("file:")) {
+					b4pdir = b4pdir.Remove(0,b4pdir.StartsWith(@"file:\") ? 6 : 5);
 					// cPPC becomes "false" only when the prefix was present and the platform is
 					// not Windows CE.
 					if(Environment.OSVersion.Platform != PlatformID.WinCE)
