@@ -16,7 +16,6 @@ namespace FormLib
         }
 
         public bool MinimizeBox {
-            get { return form.MinimizeBox; }
             set { form.MinimizeBox = value; }
         }
 
