@@ -243,6 +243,7 @@ namespace Dbasic
 				// The text box must now hold at least six characters. If it holds fewer, the
 				// indexing below throws and ShowError reports it.
 				__main_form2.close();
+				__main_label1.@Text = "";
 				var__main_kod2 = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[0].ToString(cul) + ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[1].ToString(cul) + ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[2].ToString(cul);
 				var__main_kod3 = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[3].ToString(cul) + ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[4].ToString(cul) + ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text[5].ToString(cul);
 				__main_search();
@@ -357,7 +358,7 @@ namespace Dbasic
 				if(__main_combobox1.@SelectedIndex.ToString(cul) == "0") {
 					var__main_folder = "/7/";
 					// The file under data/7/ is named by the first three digits, kod2. If there is
-					// no such file, the label stays blank, as button1_click left it.
+					// no such file, the label stays blank, as button1_click or menusel_click left it.
 					if(File.Exists(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2)).ToString(cul).ToLower(cul) == "true") {
 						// The key "_main_c1" is shared by both branches. Only one reader can be
 						// open at a time.
@@ -369,7 +370,8 @@ namespace Dbasic
 // and the rest is the text shown. For example, kod3 "456" and the line "400499Text" give 456 in
 // [400, 499], so the label shows "Text". The loop runs until a line equal to "#", so the data file
 // has to end with that line. The loop does not stop at the first match, so a later matching line
-// overwrites an earlier one. A line shorter than six characters throws, and ShowError reports it.
+// overwrites an earlier one. A line shorter than six characters throws, and ShowError reports it
+// after the catch below has closed the reader.
 while(!(LCompareEqual(var__main_zn,"#"))) {
 							var__main_shtrix = var__main_zn[0].ToString(cul) + var__main_zn[1].ToString(cul) + var__main_zn[2].ToString(cul);
 							var__main_upper = var__main_zn[3].ToString(cul) + var__main_zn[4].ToString(cul) + var__main_zn[5].ToString(cul);
@@ -414,6 +416,11 @@ while(!(LCompareEqual(var__main_zn,"#"))) {
 				return "";
 			}
 			catch (Exception ex) {
+				// A reader left open by the error is closed, so the next search can add its own.
+				if(htStreams.Contains("_main_c1")) {
+					((IStream)(htStreams["_main_c1"])).Close();
+					htStreams.Remove("_main_c1");
+				}
 				ShowError(ex, "__main_search");
 				return "";
 			}

@@ -48,6 +48,27 @@ public class ProgramTests
         return Control<CEnhancedLabel>(program, "__main_label1").Text;
     }
 
+    // Runs the step, answers "Yes" to the error dialog it opens, and tells whether it opened one.
+    static bool Continue(Action step) {
+        bool asked = false;
+        Timer answer = new Timer { Interval = 50 };
+        answer.Tick += delegate {
+            foreach(Form dialog in Application.OpenForms) {
+                foreach(Control button in dialog.Controls) {
+                    if(dialog.Text == "Basic4ppc" && button.Text == "Yes") {
+                        asked = true;
+                        ((Button)button).PerformClick();
+                        return;
+                    }
+                }
+            }
+        };
+        answer.Start();
+        step();
+        answer.Dispose();
+        return asked;
+    }
+
     [Fact]
     public void StartShowsTheMainFormAndExitEndsTheProgram() {
         CEnhancedForm form1 = null;
@@ -100,6 +121,11 @@ public class ProgramTests
                 Search(p, "000200");
                 Assert.Equal("", Search(p, "00020"));
                 Assert.Equal("", Search(p, "999200"));
+                // A file with no "#" line fails on its end; after "Yes" the next search reads again.
+                File.WriteAllText(file, "100199Low\n");
+                Assert.True(Continue(() => Search(p, "000150")));
+                Assert.False(Continue(() => Search(p, "9161234567")));
+                Assert.Equal("МТС, Москва и Московская область", Control<CEnhancedLabel>(p, "__main_label1").Text);
             }
             finally {
                 File.Delete(file);
@@ -130,10 +156,10 @@ public class ProgramTests
         Run(p => {
             CEnhancedListBox list = Control<CEnhancedListBox>(p, "__main_listbox1");
             CEnhancedMenu select = Control<CEnhancedMenu>(p, "__main_menusel");
-            list.Items.AddRange(new object[] { "+7(916)123-45-67 - Мобильный", "8(926)765-43-21 - Рабочий", "+38(050)123-45-67 - Киев" });
-            string[] numbers = { "9161234567", "9267654321", "0501234567" };
-            int[] countries = { 0, 0, 1 };
-            string[] found = { "МТС, Москва и Московская область", "МегаФон, Москва и Московская область", "Vodafone Украина" };
+            list.Items.AddRange(new object[] { "+7(916)123-45-67 - Мобильный", "8(926)765-43-21 - Рабочий", "+38(050)123-45-67 - Киев", "+7(999)123-45-67 - Дача" });
+            string[] numbers = { "9161234567", "9267654321", "0501234567", "9991234567" };
+            int[] countries = { 0, 0, 1, 0 };
+            string[] found = { "МТС, Москва и Московская область", "МегаФон, Москва и Московская область", "Vodafone Украина", "" };
             Assert.False(select.Enabled);
             for(int i = 0; i < numbers.Length; i++) {
                 list.SelectedIndex = i;
