@@ -366,13 +366,13 @@ namespace Dbasic
 
 						string readLine=((StreamReader)(htStreams["_main_c1"])).ReadLine(); firstLine=readLine;
 						var__main_zn= (readLine==null? "@eof@" : firstLine);
-// Each line is read as a range record: characters 0-2 are the lower bound, 3-5 the upper bound,
-// and the rest is the text shown. For example, kod3 "456" and the line "400499Text" give 456 in
-// [400, 499], so the label shows "Text". The loop runs until a line equal to "#", so the data file
-// has to end with that line. The loop does not stop at the first match, so a later matching line
-// overwrites an earlier one. A line shorter than six characters throws, and ShowError reports it
-// after the catch below has closed the reader.
-while(!(LCompareEqual(var__main_zn,"#"))) {
+						// Each line is read as a range record: characters 0-2 are the lower bound, 3-5 the upper bound,
+						// and the rest is the text shown. For example, kod3 "456" and the line "400499Text" give 456 in
+						// [400, 499], so the label shows "Text". The loop runs until a line equal to "#", so the data file
+						// has to end with that line. The loop does not stop at the first match, so a later matching line
+						// overwrites an earlier one. A line shorter than six characters throws, and ShowError reports it
+						// after the catch below has closed the reader.
+						while(!(LCompareEqual(var__main_zn,"#"))) {
 							var__main_shtrix = var__main_zn[0].ToString(cul) + var__main_zn[1].ToString(cul) + var__main_zn[2].ToString(cul);
 							var__main_upper = var__main_zn[3].ToString(cul) + var__main_zn[4].ToString(cul) + var__main_zn[5].ToString(cul);
 							// Both bounds are inclusive and compared as numbers parsed with the
@@ -383,15 +383,15 @@ while(!(LCompareEqual(var__main_zn,"#"))) {
 								}
 							}
 							string nextRead;if((nextRead=((StreamReader)(htStreams["_main_c1"])).ReadLine()) !=null) nextLine=nextRead; else nextLine="@eof@"; var__main_zn= nextLine;
-						} 
-									// The reader must be closed and its key removed. Otherwise the
-									// next search fails, because Hashtable.Add throws on the
-									// existing "_main_c1" key.
-									if(htStreams.Contains("_main_c1")) {
-										((IStream)(htStreams["_main_c1"])).Close();
-										htStreams.Remove("_main_c1");
-										GC.Collect();
-									}
+						}
+						// The reader must be closed and its key removed. Otherwise the
+						// next search fails, because Hashtable.Add throws on the
+						// existing "_main_c1" key.
+						if(htStreams.Contains("_main_c1")) {
+							((IStream)(htStreams["_main_c1"])).Close();
+							htStreams.Remove("_main_c1");
+							GC.Collect();
+						}
 					}
 				}
 				else if(__main_combobox1.@SelectedIndex.ToString(cul) == "1") {
@@ -406,11 +406,11 @@ while(!(LCompareEqual(var__main_zn,"#"))) {
 						// For +38, only the first line of the kod2 file is shown. kod3 is not used
 						// in this branch.
 						__main_label1.@Text = var__main_zn;
-									if(htStreams.Contains("_main_c1")) {
-										((IStream)(htStreams["_main_c1"])).Close();
-										htStreams.Remove("_main_c1");
-										GC.Collect();
-									}
+						if(htStreams.Contains("_main_c1")) {
+							((IStream)(htStreams["_main_c1"])).Close();
+							htStreams.Remove("_main_c1");
+							GC.Collect();
+						}
 					}
 				}
 				return "";
