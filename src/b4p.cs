@@ -347,9 +347,6 @@ namespace Dbasic
 		
 		private string __main_search() {
 			string var__main_upper = "";
-			string firstLine38 = "";
-			string firstLine = "";
-			string nextLine = "";
 			string var__main_shtrix = "";
 			string var__main_zn = "";
 			string var__main_folder = "";
@@ -364,8 +361,7 @@ namespace Dbasic
 						// open at a time.
 						htStreams.Add("_main_c1",new CStreamReader(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2),Encoding.UTF8));
 
-						string readLine=((StreamReader)(htStreams["_main_c1"])).ReadLine(); firstLine=readLine;
-						var__main_zn= (readLine==null? "@eof@" : firstLine);
+						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						// Each line is read as a range record: characters 0-2 are the lower bound, 3-5 the upper bound,
 						// and the rest is the text shown. For example, kod3 "456" and the line "400499Text" give 456 in
 						// [400, 499], so the label shows "Text". The loop runs until a line equal to "#", so the data file
@@ -382,7 +378,7 @@ namespace Dbasic
 									__main_label1.@Text = var__main_zn.Remove(0,6);
 								}
 							}
-							string nextRead;if((nextRead=((StreamReader)(htStreams["_main_c1"])).ReadLine()) !=null) nextLine=nextRead; else nextLine="@eof@"; var__main_zn= nextLine;
+							var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						}
 						// The reader must be closed and its key removed. Otherwise the
 						// next search fails, because Hashtable.Add throws on the
@@ -399,8 +395,7 @@ namespace Dbasic
 					if(File.Exists(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2)).ToString(cul).ToLower(cul) == "true") {
 						htStreams.Add("_main_c1",new CStreamReader(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2),Encoding.UTF8));
 
-						string readLine=((StreamReader)(htStreams["_main_c1"])).ReadLine(); firstLine38=readLine;
-						var__main_zn= (readLine==null? "@eof@" : firstLine38);
+						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						
 						
 						// For +38, only the first line of the kod2 file is shown. kod3 is not used
@@ -432,8 +427,7 @@ namespace Dbasic
 				// Selecting the first entry makes +7 the default, so search uses the data/7/
 				// folder until the user changes it.
 				__main_combobox1.@SelectedIndex = (int)0;
-				string var_0_ctrl_label = Other.FixRuntimeControlName("form1","main").ToLower(cul);
-				string var_label_temp1 = "_" + var_0_ctrl_label;
+				string var_main_parent = "_" + Other.FixRuntimeControlName("form1","main").ToLower(cul);
 				CEnhancedTextBox var_main_textbox1;
 				
 				var_main_textbox1 = new CEnhancedTextBox(this);
@@ -446,7 +440,7 @@ namespace Dbasic
 				var_main_textbox1.@BackColor = Color.FromArgb((int)(255),(int)(255),(int)(255));
 				var_main_textbox1.@ForeColor = Color.Black;
 
-				((Control)(htControls[var_label_temp1])).Controls.Add(var_main_textbox1);
+				((Control)(htControls[var_main_parent])).Controls.Add(var_main_textbox1);
 				// Any earlier control with the same name is removed first, because Hashtable.Add
 				// throws on a duplicate key.
 				htControls.Remove(var_main_textbox1.name);
