@@ -138,7 +138,7 @@ namespace Dbasic
 			// The select menu starts disabled and is enabled only once a list item is chosen.
 			// menusel_click therefore always has a selected index.
 			try {
-				__main_menusel.@Enabled = Boolean.Parse("true".ToLower(cul));
+				__main_menusel.@Enabled = true;
 				return "";
 			}
 			catch (Exception ex) {
@@ -151,7 +151,7 @@ namespace Dbasic
 			try {
 				// This shows the numeric soft keyboard while the number box has focus. lostfocus
 				// hides it again.
-				inputPanel.@Enabled = Boolean.Parse("true".ToLower(cul));
+				inputPanel.@Enabled = true;
 				__main_hw.ShowNumericSIP();
 				return "";
 			}
@@ -165,11 +165,9 @@ namespace Dbasic
 		private string __about_about_show() {
 			try {
 
-				// The '&' is added as a separate character. The resulting text is "A&R Phone
-				// Wizard".
-				__about_label1.@Text = "A" + '&'.ToString(cul) + "R Phone Wizard";
+				__about_label1.@Text = "A&R Phone Wizard";
 				// The About form copies Form1's back color, so the two screens match.
-				__about_about.@BackColor = System.Drawing.Color.FromArgb((int)((double)(__main_form1.@BackColor.ToArgb())));
+				__about_about.@BackColor = __main_form1.@BackColor;
 				return "";
 			}
 			catch (Exception ex) {
@@ -183,7 +181,7 @@ namespace Dbasic
 				__main_label1.@Text = "";
 				// Input shorter than six characters does nothing. The result label has already
 				// been cleared.
-				if((double)(((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Length) >= 6) {
+				if(((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Length >= 6) {
 					
 					// The first six digits are split into two codes. For example, "9161234567"
 					// gives kod2 "916", the data file name, and kod3 "123", the value looked up in
@@ -203,21 +201,21 @@ namespace Dbasic
 		
 		private string __main_menusel_click() {
 			string var__main_item = "";
-			string var__main_b = "";
+			int var__main_b = 0;
 			string var__main_temp = "";
 			try {
 
 				// This is the position of " - " in the selected item. The Remove below keeps only
 				// the text before it. For example, "+7(916)123-45-67 - Mobile" gives
 				// "+7(916)123-45-67". Items are expected to contain " - ".
-				var__main_b = __main_listbox1.@Items[(int)((double)(__main_listbox1.@SelectedIndex))].ToString().IndexOf(" - ",0).ToString(cul);
-				var__main_item = __main_listbox1.@Items[(int)((double)(__main_listbox1.@SelectedIndex))].ToString();
-				var__main_temp = var__main_item.Remove((int)((double)(var__main_b == ""?0d:double.Parse(var__main_b,cul))),(int)((double)((double)(var__main_item.Length) - (var__main_b == ""?0d:double.Parse(var__main_b,cul)))));
+				var__main_b = __main_listbox1.@Items[__main_listbox1.@SelectedIndex].ToString().IndexOf(" - ",0);
+				var__main_item = __main_listbox1.@Items[__main_listbox1.@SelectedIndex].ToString();
+				var__main_temp = var__main_item.Remove(var__main_b,var__main_item.Length - var__main_b);
 				// A "+7" or "+8" prefix selects the +7 entry and drops two characters. The
 				// brackets and dashes are then stripped, so "+7(916)123-45-67" becomes
 				// "9161234567".
 				if(var__main_temp[0].ToString(cul) + var__main_temp[1].ToString(cul) == "+7" || var__main_temp[0].ToString(cul) + var__main_temp[1].ToString(cul) == "+8") {
-					__main_combobox1.@SelectedIndex = (int)0;
+					__main_combobox1.@SelectedIndex = 0;
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = var__main_temp.Remove(0,2).Replace("(","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace(")","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace("-","");
@@ -226,7 +224,7 @@ namespace Dbasic
 				// This handles numbers without "+". After the branch above, temp still starts with
 				// "+", so the two branches never both apply.
 				if(var__main_temp[0].ToString(cul) == "7" || var__main_temp[0].ToString(cul) == "8") {
-					__main_combobox1.@SelectedIndex = (int)0;
+					__main_combobox1.@SelectedIndex = 0;
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = var__main_temp.Remove(0,1).Replace("(","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace(")","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace("-","");
@@ -234,7 +232,7 @@ namespace Dbasic
 				// A "+38" prefix selects the second entry. It has to be tested on its own, because
 				// "+3" matches neither earlier branch.
 				if(var__main_temp[0].ToString(cul) + var__main_temp[1].ToString(cul) + var__main_temp[2].ToString(cul) == "+38") {
-					__main_combobox1.@SelectedIndex = (int)1;
+					__main_combobox1.@SelectedIndex = 1;
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = var__main_temp.Remove(0,3).Replace("(","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace(")","");
 					((CEnhancedTextBox)htControls["__main_textbox1"]).@Text = ((CEnhancedTextBox)htControls["__main_textbox1"]).@Text.Replace("-","");
@@ -289,7 +287,7 @@ namespace Dbasic
 				// The rectangle covers the whole screen width and the height minus 52 * scaleY,
 				// divided by the fix factors. For example, 240x320 with all factors 1 gives
 				// 240x268.
-				__main_rectex1= new ImageLibEx.RectangleEx(0,0,(int)((double)((double)(Screen.PrimaryScreen.Bounds.Width) / (double)(fixX))),(int)((double)((double)(((double)(Screen.PrimaryScreen.Bounds.Height) - (double)(52 * scaleY))) / (double)(fixY))));
+				__main_rectex1= new ImageLibEx.RectangleEx(0,0,(int)(Screen.PrimaryScreen.Bounds.Width / fixX),(int)((Screen.PrimaryScreen.Bounds.Height - 52 * scaleY) / fixY));
 				htControls["__main_rectex1"] = __main_rectex1;
 				CEnhancedObject.htShemotAzamim[__main_rectex1] = "__main_rectex1";
 				__main_backdrawerex.GradientFill(__main_rectex1.Value,-16777216,-1,1);
@@ -335,7 +333,7 @@ namespace Dbasic
 		
 		private string __main_textbox1_lostfocus() {
 			try {
-				__main_hw.@SIPEnabled = Boolean.Parse("false".ToLower(cul));
+				__main_hw.@SIPEnabled = false;
 				return "";
 			}
 			catch (Exception ex) {
@@ -352,14 +350,14 @@ namespace Dbasic
 			string var__main_folder = "";
 			try {
 
-				if(__main_combobox1.@SelectedIndex.ToString(cul) == "0") {
+				if(__main_combobox1.@SelectedIndex == 0) {
 					var__main_folder = "/7/";
 					// The file under data/7/ is named by the first three digits, kod2. If there is
 					// no such file, the label stays blank, as button1_click or menusel_click left it.
-					if(File.Exists(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2)).ToString(cul).ToLower(cul) == "true") {
+					if(File.Exists(b4pdir + "/data" + var__main_folder + var__main_kod2)) {
 						// The key "_main_c1" is shared by both branches. Only one reader can be
 						// open at a time.
-						htStreams.Add("_main_c1",new CStreamReader(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2),Encoding.UTF8));
+						htStreams.Add("_main_c1",new CStreamReader(b4pdir + "/data" + var__main_folder + var__main_kod2,Encoding.UTF8));
 
 						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						// Each line is read as a range record: characters 0-2 are the lower bound, 3-5 the upper bound,
@@ -373,8 +371,8 @@ namespace Dbasic
 							var__main_upper = var__main_zn[3].ToString(cul) + var__main_zn[4].ToString(cul) + var__main_zn[5].ToString(cul);
 							// Both bounds are inclusive and compared as numbers parsed with the
 							// en-US culture. An empty string counts as 0.
-							if((double)(var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) >= (double)(var__main_shtrix == ""?0d:double.Parse(var__main_shtrix,cul))) {
-								if((double)(var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) <= (double)(var__main_upper == ""?0d:double.Parse(var__main_upper,cul))) {
+							if((var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) >= (var__main_shtrix == ""?0d:double.Parse(var__main_shtrix,cul))) {
+								if((var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) <= (var__main_upper == ""?0d:double.Parse(var__main_upper,cul))) {
 									__main_label1.@Text = var__main_zn.Remove(0,6);
 								}
 							}
@@ -390,10 +388,10 @@ namespace Dbasic
 						}
 					}
 				}
-				else if(__main_combobox1.@SelectedIndex.ToString(cul) == "1") {
+				else if(__main_combobox1.@SelectedIndex == 1) {
 					var__main_folder = "/38/";
-					if(File.Exists(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2)).ToString(cul).ToLower(cul) == "true") {
-						htStreams.Add("_main_c1",new CStreamReader(Path.Combine(b4pdir, b4pdir + "/data" + var__main_folder + var__main_kod2),Encoding.UTF8));
+					if(File.Exists(b4pdir + "/data" + var__main_folder + var__main_kod2)) {
+						htStreams.Add("_main_c1",new CStreamReader(b4pdir + "/data" + var__main_folder + var__main_kod2,Encoding.UTF8));
 
 						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						
@@ -426,7 +424,7 @@ namespace Dbasic
 
 				// Selecting the first entry makes +7 the default, so search uses the data/7/
 				// folder until the user changes it.
-				__main_combobox1.@SelectedIndex = (int)0;
+				__main_combobox1.@SelectedIndex = 0;
 				string var_main_parent = "_" + Other.FixRuntimeControlName("form1","main").ToLower(cul);
 				CEnhancedTextBox var_main_textbox1;
 				
@@ -453,7 +451,7 @@ namespace Dbasic
 					CEnhancedObject.htShemotAzamim.Remove(htControls["__main_backdrawerex"]);
 				// The drawer is bound to Form1 after the form is shown. gradientfill, called next,
 				// draws through it, so it must exist first.
-				__main_backdrawerex= new ImageLibEx.DrawerEx((Form)CEnhancedObject.GetControlStringOrRef("main","Form1"),Boolean.Parse("false".ToLower(cul)));
+				__main_backdrawerex= new ImageLibEx.DrawerEx((Form)CEnhancedObject.GetControlStringOrRef("main","Form1"),false);
 				htControls["__main_backdrawerex"] = __main_backdrawerex;
 				CEnhancedObject.htShemotAzamim[__main_backdrawerex] = "__main_backdrawerex";
 				__main_gradientfill();
@@ -462,14 +460,14 @@ namespace Dbasic
 				__main_flb= new FormLib.FormLib((Form)CEnhancedObject.GetControlStringOrRef("main","Form1"),this);
 				htControls["__main_flb"] = __main_flb;
 				CEnhancedObject.htShemotAzamim[__main_flb] = "__main_flb";
-				__main_flb.@MinimizeBox = Boolean.Parse("true".ToLower(cul));
+				__main_flb.@MinimizeBox = true;
 				if(htControls["__main_hw"] !=null)
 					CEnhancedObject.htShemotAzamim.Remove(htControls["__main_hw"]);
 				__main_hw= new System.Hardware();
 				htControls["__main_hw"] = __main_hw;
 				CEnhancedObject.htShemotAzamim[__main_hw] = "__main_hw";
 
-				__main_flb.TextAlignment((Control)CEnhancedObject.GetControlStringOrRef("main","label1"),(int)((double)(__main_flb.@alCenter)));
+				__main_flb.TextAlignment((Control)CEnhancedObject.GetControlStringOrRef("main","label1"),__main_flb.@alCenter);
 				return "";
 			}
 			catch (Exception ex) {
