@@ -201,16 +201,16 @@ namespace Dbasic
 		
 		private string __main_menusel_click() {
 			string var__main_item = "";
-			int var__main_b = 0;
+			int var__main_dashpos = 0;
 			string var__main_temp = "";
 			try {
 
 				// This is the position of " - " in the selected item. The Remove below keeps only
 				// the text before it. For example, "+7(916)123-45-67 - Mobile" gives
 				// "+7(916)123-45-67". Items are expected to contain " - ".
-				var__main_b = __main_listbox1.@Items[__main_listbox1.@SelectedIndex].ToString().IndexOf(" - ",0);
+				var__main_dashpos = __main_listbox1.@Items[__main_listbox1.@SelectedIndex].ToString().IndexOf(" - ",0);
 				var__main_item = __main_listbox1.@Items[__main_listbox1.@SelectedIndex].ToString();
-				var__main_temp = var__main_item.Remove(var__main_b,var__main_item.Length - var__main_b);
+				var__main_temp = var__main_item.Remove(var__main_dashpos,var__main_item.Length - var__main_dashpos);
 				// A "+7" or "+8" prefix selects the +7 entry and drops two characters. The
 				// brackets and dashes are then stripped, so "+7(916)123-45-67" becomes
 				// "9161234567".
@@ -345,8 +345,8 @@ namespace Dbasic
 		
 		private string __main_search() {
 			string var__main_upper = "";
-			string var__main_shtrix = "";
-			string var__main_zn = "";
+			string var__main_lower = "";
+			string var__main_line = "";
 			string var__main_folder = "";
 			try {
 
@@ -359,24 +359,24 @@ namespace Dbasic
 						// open at a time.
 						htStreams.Add("_main_c1",new CStreamReader(b4pdir + "/data" + var__main_folder + var__main_kod2,Encoding.UTF8));
 
-						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
+						var__main_line= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						// Each line is read as a range record: characters 0-2 are the lower bound, 3-5 the upper bound,
 						// and the rest is the text shown. For example, kod3 "456" and the line "400499Text" give 456 in
 						// [400, 499], so the label shows "Text". The loop runs until a line equal to "#", so the data file
 						// has to end with that line. The loop does not stop at the first match, so a later matching line
 						// overwrites an earlier one. A line shorter than six characters throws, and ShowError reports it
 						// after the catch below has closed the reader.
-						while(!(LCompareEqual(var__main_zn,"#"))) {
-							var__main_shtrix = var__main_zn[0].ToString(cul) + var__main_zn[1].ToString(cul) + var__main_zn[2].ToString(cul);
-							var__main_upper = var__main_zn[3].ToString(cul) + var__main_zn[4].ToString(cul) + var__main_zn[5].ToString(cul);
+						while(!(LCompareEqual(var__main_line,"#"))) {
+							var__main_lower = var__main_line[0].ToString(cul) + var__main_line[1].ToString(cul) + var__main_line[2].ToString(cul);
+							var__main_upper = var__main_line[3].ToString(cul) + var__main_line[4].ToString(cul) + var__main_line[5].ToString(cul);
 							// Both bounds are inclusive and compared as numbers parsed with the
 							// en-US culture. An empty string counts as 0.
-							if((var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) >= (var__main_shtrix == ""?0d:double.Parse(var__main_shtrix,cul))) {
+							if((var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) >= (var__main_lower == ""?0d:double.Parse(var__main_lower,cul))) {
 								if((var__main_kod3 == ""?0d:double.Parse(var__main_kod3,cul)) <= (var__main_upper == ""?0d:double.Parse(var__main_upper,cul))) {
-									__main_label1.@Text = var__main_zn.Remove(0,6);
+									__main_label1.@Text = var__main_line.Remove(0,6);
 								}
 							}
-							var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
+							var__main_line= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						}
 						// The reader must be closed and its key removed. Otherwise the
 						// next search fails, because Hashtable.Add throws on the
@@ -393,12 +393,12 @@ namespace Dbasic
 					if(File.Exists(b4pdir + "/data" + var__main_folder + var__main_kod2)) {
 						htStreams.Add("_main_c1",new CStreamReader(b4pdir + "/data" + var__main_folder + var__main_kod2,Encoding.UTF8));
 
-						var__main_zn= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
+						var__main_line= ((StreamReader)(htStreams["_main_c1"])).ReadLine() ?? "@eof@";
 						
 						
 						// For +38, only the first line of the kod2 file is shown. kod3 is not used
 						// in this branch.
-						__main_label1.@Text = var__main_zn;
+						__main_label1.@Text = var__main_line;
 						if(htStreams.Contains("_main_c1")) {
 							((IStream)(htStreams["_main_c1"])).Close();
 							htStreams.Remove("_main_c1");
